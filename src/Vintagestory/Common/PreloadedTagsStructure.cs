@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using Vintagestory.API.Common;
+
 namespace Vintagestory.Common;
 
 public class PreloadedTagsStructure
@@ -8,4 +11,14 @@ public class PreloadedTagsStructure
 	public string[] EntityTags = [];
     public string[] ItemTags = [];
     public string[] BlockTags = [];
+
+    /// <summary>
+    /// The tags by the tag type they go to: entity tags to the entity tag type, item and block
+    /// tags to the general one.
+    /// </summary>
+    public Dictionary<string, string[]> Tags => new()
+    {
+        [nameof(EntityTagSet)] = EntityTags,
+        [nameof(TagSet)] = [.. ItemTags, .. BlockTags]
+    };
 }

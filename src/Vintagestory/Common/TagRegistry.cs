@@ -62,6 +62,11 @@ namespace Vintagestory.Common
             }
         }
 
+        public TTagSet GetTagSet(params string[] tags)
+        {
+            return (TTagSet)TTagSet.FromIndexes(tags.Select(TryGetIndex));
+        }
+
         public IEnumerable<string> GetTags(TTagSet array)
         {
             var indexes = array.GetIndexes();

@@ -112,6 +112,39 @@ public sealed partial class TagRegistryManager : ITagsManager, ITagTypeRegistry,
     }
     
     /// <summary>
+    /// A tag type is named after its tag set type; assets and packets use that name.
+    /// </summary>
+    public void RegisterTagType<TTagSet>() where TTagSet : ITagSet
+    {
+        var tagType = typeof(TTagSet).Name;
+        CheckIfRestricted(tagType, "Tried to register tag type", null!);
+        var registry = new TagRegistry<TTagSet>(tagType);
+        registries.Add(typeof(TagRegistry<TTagSet>), registry);
+        registriesByTagType.Add(tagType, registry);
+    }
+
+    public void RegisterTags<TTagSet>(params string[] tags) where TTagSet : ITagSet
+    {
+        var tagType = typeof(TTagSet).Name;
+        CheckAppSide(tagType, "Tried to register tags", tags);
+        CheckIfRestricted(tagType, "Tried to register tags", tags);
+        ValidateTags(tags);
+        GetRegistry<TTagSet>().RegisterTags(tags);
+    }
+
+    public TTagSet GetTagSet<TTagSet>(params string[] tags) where TTagSet : ITagSet
+    {
+        CheckIfReady(typeof(TTagSet).Name, "Tried to get tag set", tags);
+        return GetRegistry<TTagSet>().GetTagSet(tags);
+    }
+
+    public IEnumerable<string> GetTags<TTagSet>(TTagSet array) where TTagSet : ITagSet
+    {
+        CheckIfReady(typeof(TTagSet).Name, "Tried to get tags", null!);
+        return GetRegistry<TTagSet>().GetTags(array);
+    }
+
+    /// <summary>
     /// Throws once the registry is locked. A null tag list gives the message without tags, and an
     /// empty one prints "-".
     /// </summary>

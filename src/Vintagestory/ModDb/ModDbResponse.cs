@@ -1,0 +1,8 @@
+namespace Vintagestory.ModDb;
+
+/// <summary>
+/// Base of the catalogue's replies.
+/// </summary>
+public class ModDbResponse
+{
+}
