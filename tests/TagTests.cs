@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using Vintagestory.API.Common;
 using Vintagestory.Common;
 using Vintagestory.Server;
