@@ -1,7 +1,5 @@
 #pragma warning disable 1591, 0612, 3021, 8981
 
-using Vintagestory.API.Util;
-
 public class Packet_TagType
 {
     public string Code;

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 
 /// <summary>
 /// Wire format: field 1 entity tags, field 2 block tags, field 3 item tags, each a length-prefixed

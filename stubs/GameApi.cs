@@ -7,12 +7,6 @@ using System.Linq;
 using Newtonsoft.Json;
 using Vintagestory.API.Server;
 
-// Imported by the sources, nothing used from them.
-namespace Vintagestory.API.Client { }
-namespace Vintagestory.API.Common.Entities { }
-namespace Vintagestory.API.MathTools { }
-namespace Vintagestory.API.Util { }
-
 namespace Vintagestory.API.Common
 {
     public enum EnumAppSide

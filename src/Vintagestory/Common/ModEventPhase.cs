@@ -1,9 +1,3 @@
-using Vintagestory.API.Client;
-using Vintagestory.API.Common;
-using Vintagestory.API.Common.Entities;
-using Vintagestory.API.MathTools;
-using Vintagestory.API.Server;
-
 namespace Vintagestory.Common;
 
 /// <summary>
