@@ -18,29 +18,27 @@ public class Packet_ServerLightLevelsSerializer
 		instance.InitializeValues();
 		for (;;)
 		{
-			int num = stream.ReadByte();
-			int num2 = num;
+			int key = stream.ReadByte();
 			// A first byte with the high bit set starts a multi-byte key, which is decoded before
 			// dispatch.
-			if ((num & 128) != 0)
+			if ((key & 128) != 0)
 			{
-				num2 = ProtocolParser.ReadKeyAsInt(num, stream);
-				if ((num2 & 16384) != 0)
+				key = ProtocolParser.ReadKeyAsInt(key, stream);
+				if ((key & 16384) != 0)
 				{
 					// A negative decoded key ends the loop and returns the filled instance. Any
 					// other key with bit 16384 set rejects the packet as null.
-					if (num2 < 0)
+					if (key < 0)
 					{
 						break;
 					}
 					return null;
 				}
 			}
-			int num3 = num2;
 			// A zero key is never a valid field, so it also yields null.
-			if (num3 != 0)
+			if (key != 0)
 			{
-				switch (num3)
+				switch (key)
 				{
 				// Each key is the field number shifted left by three, plus the wire type. For
 				// example, 34 is field 4 (4*8) with wire type 2 (length-prefixed bytes).
@@ -58,7 +56,7 @@ public class Packet_ServerLightLevelsSerializer
 					continue;
 				}
 				// Unknown fields are skipped so that packets with extra fields still parse.
-				ProtocolParser.SkipKey(stream, Key.Create(num3));
+				ProtocolParser.SkipKey(stream, Key.Create(key));
 				continue;
 			}
 			return null;
@@ -68,13 +66,13 @@ public class Packet_ServerLightLevelsSerializer
 
 	public static Packet_ServerLightLevels DeserializeLengthDelimited(CitoMemoryStream stream, Packet_ServerLightLevels instance)
 	{
-		int length = (int)ProtocolParser.ReadUInt32(stream);
-		int length2 = stream.GetLength();
+		int length = ProtocolParser.ReadUInt32(stream);
+		int savedLength = stream.GetLength();
 		// This caps the stream at the prefixed length so the nested parse stops there. The
 		// caller's length is restored afterwards.
 		stream.SetLength(stream.Position() + length);
 		Packet_ServerLightLevels result = Packet_ServerLightLevelsSerializer.Deserialize(stream, instance);
-		stream.SetLength(length2);
+		stream.SetLength(savedLength);
 		return result;
 	}
 
@@ -90,20 +88,18 @@ public class Packet_ServerLightLevelsSerializer
 		{
 			for (int i = 0; i < instance.BlockLightlevelsCount; i++)
 			{
-				int value = instance.BlockLightlevels[i];
 				// Each list element gets its own key, so the reader appends the elements one at a
 				// time.
 				stream.WriteByte(16);
-				ProtocolParser.WriteUInt32(stream, value);
+				ProtocolParser.WriteUInt32(stream, instance.BlockLightlevels[i]);
 			}
 		}
 		if (instance.SunLightlevels != null)
 		{
 			for (int j = 0; j < instance.SunLightlevelsCount; j++)
 			{
-				int value2 = instance.SunLightlevels[j];
 				stream.WriteByte(24);
-				ProtocolParser.WriteUInt32(stream, value2);
+				ProtocolParser.WriteUInt32(stream, instance.SunLightlevels[j]);
 			}
 		}
 		if (instance.WorldConfiguration != null)

@@ -113,7 +113,7 @@ public class Packet_TagTypeSerializer {
 
     public static Packet_TagType DeserializeLengthDelimited(CitoMemoryStream stream, Packet_TagType instance)
     {
-        int len = (int)ProtocolParser.ReadUInt32(stream);
+        int len = ProtocolParser.ReadUInt32(stream);
         int oldLimit = stream.GetLength();
         // Caps the stream at the message end so Deserialize stops there. The old limit is restored
         // afterwards.
