@@ -116,7 +116,7 @@ public sealed partial class TagRegistryManager : ITagsManager, ITagTypeRegistry,
     public void RegisterTagType<TTagSet>() where TTagSet : ITagSet
     {
         var tagType = typeof(TTagSet).Name;
-        CheckIfRestricted(tagType, "Tried to register tag type", null!);
+        CheckIfRestricted(tagType, "Tried to register tag type", null);
         var registry = new TagRegistry<TTagSet>(tagType);
         registries.Add(typeof(TagRegistry<TTagSet>), registry);
         registriesByTagType.Add(tagType, registry);
@@ -139,7 +139,7 @@ public sealed partial class TagRegistryManager : ITagsManager, ITagTypeRegistry,
 
     public IEnumerable<string> GetTags<TTagSet>(TTagSet array) where TTagSet : ITagSet
     {
-        CheckIfReady(typeof(TTagSet).Name, "Tried to get tags", null!);
+        CheckIfReady(typeof(TTagSet).Name, "Tried to get tags", null);
         return GetRegistry<TTagSet>().GetTags(array);
     }
 
@@ -151,7 +151,7 @@ public sealed partial class TagRegistryManager : ITagsManager, ITagTypeRegistry,
     {
         if (restrictNewTags)
         {
-            if (tags == null!)
+            if (tags == null)
                 throw new ArgumentException(action + ". In '" + tagType + "' registry, but this is too late in loading process, you can no longer register new tags or tag types.", nameof(tagType));
             else
             {
@@ -168,7 +168,7 @@ public sealed partial class TagRegistryManager : ITagsManager, ITagTypeRegistry,
     {
         if (side == EnumAppSide.Client)
         {
-            if (tags == null!)
+            if (tags == null)
                 throw new ArgumentException(action + ". In '" + tagType + "' registry, you can not register new tags or tag types on client side.", nameof(tagType));
             else
             {
@@ -185,7 +185,7 @@ public sealed partial class TagRegistryManager : ITagsManager, ITagTypeRegistry,
     {
         if (!restrictNewTags)
         {
-            if (tags == null!)
+            if (tags == null)
                 throw new ArgumentException(action + ". In '" + tagType + "' registry, but this is too early in loading process, registry is not ready, new tags can still be loaded.", nameof(tagType));
             else
             {
