@@ -169,8 +169,8 @@ public class Packet_TagTypeSerializer {
                 int count = instance.TagsCount;
                 for (int i = 0; i < count; i++)
                 {
-                    string arrIndex = arr[i];
-                    size += ProtocolParser.GetSize(arrIndex) + 1;
+                    string tag = arr[i];
+                    size += ProtocolParser.GetSize(tag) + 1;
                 }
             }
         }
