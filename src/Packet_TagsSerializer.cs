@@ -25,7 +25,7 @@ public class Packet_TagsSerializer
 		instance.InitializeValues();
 		while (true)
 		{
-			// End of stream presumably yields a negative byte; a single-byte key with the high bit
+			// End of stream yields a negative byte; a single-byte key with the high bit
 			// clear goes straight to the switch.
 			Int32 key = stream.ReadByte();
 			if ((key & 128) != 0) {
